@@ -4,7 +4,7 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader
     /// Values mirror the failure types checked in ValidatePattern; keep their order when adding
     /// entries.
     /// </summary>
-    public enum PatternValidationFailureType
+    public enum IdahoPatternValidationFailureType
     {
         NotEnoughPoints = 0,
         DuplicateTimes = 1,

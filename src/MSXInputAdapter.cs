@@ -78,6 +78,12 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader
             }
         }
 
+        private void LoadMSXSetup()
+        {
+            LoadMSXOptions();
+            LoadMSXReportSection();
+        }
+
         private void LoadMSXOptions()
         {
         }
