@@ -1,5 +1,6 @@
 // Stand-in for the Syrofen framework's domain data set, which is not to be had: an in-memory data
 // set with only the members that the loader, the engine input stand-in, the example and the tests call.
+using System;
 using System.Collections.Generic;
 using Syrofen.Support.Support;
 using Syrofen.Support.Units;
@@ -104,12 +105,7 @@ namespace Syrofen.Domain
 
         public HmIDCollection SupportElementManager(string supportElementTypeName)
         {
-            List<int> ids = new List<int>();
-            foreach (KeyValuePair<int, (string TypeName, ModelingElementType ModelingType)> supportElement in m_supportElements)
-            {
-                if (supportElement.Value.TypeName == supportElementTypeName) ids.Add(supportElement.Key);
-            }
-            return new HmIDCollection(ids);
+            return SupportElementIDs(supportElement => supportElement.TypeName == supportElementTypeName);
         }
 
         public DomainDataSetType DomainDataSetType()
@@ -119,12 +115,7 @@ namespace Syrofen.Domain
 
         public HmIDCollection ElementIDs(ModelingElementType modelingElementType)
         {
-            List<int> ids = new List<int>();
-            foreach (KeyValuePair<int, (string TypeName, ModelingElementType ModelingType)> supportElement in m_supportElements)
-            {
-                if (supportElement.Value.ModelingType == modelingElementType) ids.Add(supportElement.Key);
-            }
-            return new HmIDCollection(ids);
+            return SupportElementIDs(supportElement => supportElement.ModelingType == modelingElementType);
         }
 
         public int DomainElementTypeID(int domainElementId)
@@ -140,6 +131,16 @@ namespace Syrofen.Domain
         public int CalculationOptionsID(int scenarioId, string engineName)
         {
             return m_calculationOptionsIds[(scenarioId, engineName)];
+        }
+
+        private HmIDCollection SupportElementIDs(Func<(string TypeName, ModelingElementType ModelingType), bool> matches)
+        {
+            List<int> ids = new List<int>();
+            foreach (KeyValuePair<int, (string TypeName, ModelingElementType ModelingType)> supportElement in m_supportElements)
+            {
+                if (matches(supportElement.Value)) ids.Add(supportElement.Key);
+            }
+            return new HmIDCollection(ids);
         }
 
         private DomainDataSetType m_dataSetType = new DomainDataSetType();
