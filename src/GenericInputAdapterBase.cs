@@ -255,10 +255,10 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader
         protected object GetValueFromCollection(ICollectionFieldListManager collection, string fieldName, int index, UnitConversionManager.UnitIndex unitIndex)
         {
             IUnitizedField field = (IUnitizedField)collection.Field(fieldName);
-            int oldUnitIndex = (int)field.WorkingUnitIndex;
+            UnitConversionManager.UnitIndex oldUnitIndex = field.WorkingUnitIndex;
             field.WorkingUnitIndex = unitIndex;
             object value = field.GetValue(index);
-            field.WorkingUnitIndex = (UnitConversionManager.UnitIndex)oldUnitIndex;
+            field.WorkingUnitIndex = oldUnitIndex;
             return value;
         }
 
@@ -268,9 +268,8 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader
             DomainElementType domainElementType = EngineInput.DomainDataSet.DomainDataSetType().DomainElementType(domainElementTypeId);
             // Directed nodes count as links here as well as nodes being excluded;
             // IsElementDirectedNode tells them apart.
-            return (domainElementType.DomainElementShapeType() == DomainElementShapeType.Link ||
-                    domainElementType.DomainElementShapeType() == DomainElementShapeType.DirectedNode)
-                   ? true : false;
+            return domainElementType.DomainElementShapeType() == DomainElementShapeType.Link ||
+                   domainElementType.DomainElementShapeType() == DomainElementShapeType.DirectedNode;
         }
 
         protected bool IsElementNode(int domainElementID)

@@ -22,7 +22,7 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader
         /// </summary>
         protected string KeyForUserDefinedBoundarySetting(int snapShotId, int elementId, int type)
         {
-            return string.Concat(snapShotId.ToString(CultureInfo.InvariantCulture) + "_" + elementId.ToString(CultureInfo.InvariantCulture) + "_" + type.ToString(CultureInfo.InvariantCulture));
+            return snapShotId.ToString(CultureInfo.InvariantCulture) + "_" + elementId.ToString(CultureInfo.InvariantCulture) + "_" + type.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
