@@ -1,7 +1,6 @@
 using System.Globalization;
 using Syrofen.Calculations.Support;
 using Syrofen.Domain;
-using BaseValues = Syrofen.Domain.BaseValues;
 
 namespace Syrofen.Calculations.Pressure.MSX.Loader
 {

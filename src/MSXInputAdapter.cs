@@ -46,7 +46,6 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader
             // The second argument's meaning is not visible here; it is passed unchanged to the
             // engine.
             HmIDCollection patternIds = EngineInput.GetElementIDs(ModelingElementType.BasePattern, 50);
-            var field = DomainDataSet.SupportElementManager("IdahoPattern");
 
             for (int counter = 0; counter < patternIds.Count; counter++)
             {

@@ -1,6 +1,5 @@
 // Stand-in for the Syrofen framework's domain data set, which is not to be had: an in-memory data
 // set with only the members that the loader, the engine input stand-in, the example and the tests call.
-using System;
 using System.Collections.Generic;
 using Syrofen.Support.Support;
 using Syrofen.Support.Units;
@@ -19,19 +18,8 @@ namespace Syrofen.Domain
         BasePattern
     }
 
-    /// <summary>
-    /// Named only by an alias in the loader.
-    /// </summary>
-    public static class BaseValues
-    {
-    }
-
     public interface IDomainDataSet
     {
-        /// <summary>
-        /// The ids of the support elements of that type.
-        /// </summary>
-        HmIDCollection SupportElementManager(string supportElementTypeName);
         DomainDataSetType DomainDataSetType();
         HmIDCollection ElementIDs(ModelingElementType modelingElementType);
         int DomainElementTypeID(int domainElementId);
@@ -103,11 +91,6 @@ namespace Syrofen.Domain
             m_calculationOptionsIds[(scenarioId, engineName)] = calculationOptionsId;
         }
 
-        public HmIDCollection SupportElementManager(string supportElementTypeName)
-        {
-            return SupportElementIDs(supportElement => supportElement.TypeName == supportElementTypeName);
-        }
-
         public DomainDataSetType DomainDataSetType()
         {
             return m_dataSetType;
@@ -115,7 +98,12 @@ namespace Syrofen.Domain
 
         public HmIDCollection ElementIDs(ModelingElementType modelingElementType)
         {
-            return SupportElementIDs(supportElement => supportElement.ModelingType == modelingElementType);
+            List<int> ids = new List<int>();
+            foreach (KeyValuePair<int, (string TypeName, ModelingElementType ModelingType)> supportElement in m_supportElements)
+            {
+                if (supportElement.Value.ModelingType == modelingElementType) ids.Add(supportElement.Key);
+            }
+            return new HmIDCollection(ids);
         }
 
         public int DomainElementTypeID(int domainElementId)
@@ -131,16 +119,6 @@ namespace Syrofen.Domain
         public int CalculationOptionsID(int scenarioId, string engineName)
         {
             return m_calculationOptionsIds[(scenarioId, engineName)];
-        }
-
-        private HmIDCollection SupportElementIDs(Func<(string TypeName, ModelingElementType ModelingType), bool> matches)
-        {
-            List<int> ids = new List<int>();
-            foreach (KeyValuePair<int, (string TypeName, ModelingElementType ModelingType)> supportElement in m_supportElements)
-            {
-                if (matches(supportElement.Value)) ids.Add(supportElement.Key);
-            }
-            return new HmIDCollection(ids);
         }
 
         private DomainDataSetType m_dataSetType = new DomainDataSetType();
