@@ -47,7 +47,7 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader.Example
             {
                 curve.AddRow(times[index], multipliers[index]);
             }
-            dataSet.AddSupportElement(patternId, "IdahoPattern", ModelingElementType.BasePattern);
+            dataSet.AddSupportElement(patternId, ModelingElementType.BasePattern);
             dataSet.SetFieldValue(patternId, "PatternCategory", category);
             dataSet.SetFieldValue(patternId, "PatternFormat", (int)format);
             dataSet.SetFieldValue(patternId, "PatternStartingMultiplier", startingMultiplier);

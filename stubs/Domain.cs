@@ -76,9 +76,9 @@ namespace Syrofen.Domain
             m_elementTypeIds.Add(id, domainElementTypeId);
         }
 
-        public void AddSupportElement(int id, string supportElementTypeName, ModelingElementType modelingElementType)
+        public void AddSupportElement(int id, ModelingElementType modelingElementType)
         {
-            m_supportElements.Add(id, (supportElementTypeName, modelingElementType));
+            m_supportElements.Add(id, modelingElementType);
         }
 
         public void SetFieldValue(int id, string fieldName, object value)
@@ -99,9 +99,9 @@ namespace Syrofen.Domain
         public HmIDCollection ElementIDs(ModelingElementType modelingElementType)
         {
             List<int> ids = new List<int>();
-            foreach (KeyValuePair<int, (string TypeName, ModelingElementType ModelingType)> supportElement in m_supportElements)
+            foreach (KeyValuePair<int, ModelingElementType> supportElement in m_supportElements)
             {
-                if (supportElement.Value.ModelingType == modelingElementType) ids.Add(supportElement.Key);
+                if (supportElement.Value == modelingElementType) ids.Add(supportElement.Key);
             }
             return new HmIDCollection(ids);
         }
@@ -123,7 +123,7 @@ namespace Syrofen.Domain
 
         private DomainDataSetType m_dataSetType = new DomainDataSetType();
         private Dictionary<int, int> m_elementTypeIds = new Dictionary<int, int>();
-        private Dictionary<int, (string TypeName, ModelingElementType ModelingType)> m_supportElements = new Dictionary<int, (string TypeName, ModelingElementType ModelingType)>();
+        private Dictionary<int, ModelingElementType> m_supportElements = new Dictionary<int, ModelingElementType>();
         private Dictionary<(int, string), object> m_values = new Dictionary<(int, string), object>();
         private Dictionary<(int, string), int> m_calculationOptionsIds = new Dictionary<(int, string), int>();
     }

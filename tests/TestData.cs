@@ -26,7 +26,7 @@ namespace Syrofen.Calculations.Pressure.MSX.Loader.Tests
         {
             CollectionFieldListManager curve = new CollectionFieldListManager("PatternCurve_TimeFromStart", "PatternCurve_Multiplier");
             for (int index = 0; index < points.Length; index += 2) curve.AddRow(points[index], points[index + 1]);
-            dataSet.AddSupportElement(patternId, "IdahoPattern", ModelingElementType.BasePattern);
+            dataSet.AddSupportElement(patternId, ModelingElementType.BasePattern);
             dataSet.SetFieldValue(patternId, "PatternCategory", category);
             dataSet.SetFieldValue(patternId, "PatternFormat", (int)format);
             dataSet.SetFieldValue(patternId, "PatternStartingMultiplier", startingMultiplier);
